@@ -733,6 +733,7 @@ namespace DorlaNex.ExcelAddin
                 _progressBar.Show();
 
                 // Generatorへ引き渡し
+                _generator.OutputDirPath = destPath;
                 _generator.OverwriteExistingFiles = Settings.Default.OverwriteExistingFiles;
                 _generator.WriteOutToOneFile = Settings.Default.WriteOutToOneFile;
                 _generator.ConvertToZenkaku = Settings.Default.ConvertToZenkaku;
@@ -1236,6 +1237,9 @@ namespace DorlaNex.ExcelAddin
                 {
                     if (File.Exists(openFileDialog.FileName))
                     {
+                        // openFileDialog is reused for later choices below, so the mapping file's
+                        // path is kept here.
+                        var mappingDataFilePath = openFileDialog.FileName;
                         // The old mapping is replaced before ReadXml runs, so a read that throws
                         // leaves an empty mapping in place.
                         _data = new ExcelToWordMapping();
@@ -1265,11 +1269,6 @@ namespace DorlaNex.ExcelAddin
                                                         _typeMissing,
                                                         _typeMissing,
                                                         _typeMissing);
-                                // Set only after the workbook open, since the WorkbookOpen handler
-                                // clears MappingDataFilePath. This is the only branch that records
-                                // the mapping file path.
-                                Settings.Default.MappingDataFilePath =
-                                    openFileDialog.FileName;
                             }
                             else
                             {
@@ -1347,9 +1346,11 @@ namespace DorlaNex.ExcelAddin
                                 }
                             }
                         }
-                        // Assigned again here because any workbook opened above runs LoadInitialUi
-                        // through WorkbookOpen, which clears this setting.
+                        // Assigned here, after any workbook open, because that runs LoadInitialUi
+                        // through WorkbookOpen, which clears both settings. Every branch records the
+                        // mapping file path, so the generation below writes into the file just read.
                         Settings.Default.WordDocTemplatePath = _data.MappingFile[0].WordTemplateFilePath;
+                        Settings.Default.MappingDataFilePath = mappingDataFilePath;
 
                         var result2 =
                             MessageBox.Show("既存のマッピングを読み込みました。生成しますか？",

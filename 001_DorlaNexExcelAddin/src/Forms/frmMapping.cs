@@ -535,6 +535,12 @@ namespace DorlaNex.ExcelAddin.Forms
             SaveMappingData();
         }
 
+        private void 閉じるToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // Closing goes through FormClosing, so unsaved data prompts as with the close button.
+            Close();
+        }
+
         /// <summary>
         /// FORM閉じる直前
         /// </summary>

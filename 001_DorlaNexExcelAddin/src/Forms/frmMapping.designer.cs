@@ -263,6 +263,7 @@ namespace DorlaNex.ExcelAddin.Forms
             閉じるToolStripMenuItem.Name = "閉じるToolStripMenuItem";
             閉じるToolStripMenuItem.Size = new System.Drawing.Size(172, 22);
             閉じるToolStripMenuItem.Text = "閉じる";
+            閉じるToolStripMenuItem.Click += new System.EventHandler(this.閉じるToolStripMenuItem_Click);
             // 
             // saveFileDialog
             // 

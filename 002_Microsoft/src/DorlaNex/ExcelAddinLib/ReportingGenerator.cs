@@ -1,9 +1,15 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.IO;
+using System.Reflection;
 using DorlaNex.Office;
+using Microsoft.CSharp;
 using Microsoft.Office.Interop.Word;
+using Microsoft.VisualBasic;
+using ContentControl = Microsoft.Office.Interop.Word.ContentControl;
 
 namespace DorlaNex.ExcelAddinLib
 {
@@ -54,6 +60,231 @@ namespace DorlaNex.ExcelAddinLib
             // truncated to 33. A max of zero throws DivideByZeroException.
             var percentage = (decimal)current/max*100;
             return (int)percentage;
+        }
+
+        /// <summary>
+        /// 帳票を生成する。AddinModule の BackgroundWorker の DoWork で実行される。
+        /// </summary>
+        /// <param name="sender">BackgroundWorker</param>
+        /// <param name="e">結果は Text と Result を持つ匿名型</param>
+        public void Generate(object sender, DoWorkEventArgs e)
+        {
+            var worker = (BackgroundWorker) sender;
+            var mappingFile = _mappingData.MappingFile.First(mappingFileRow => mappingFileRow.DoIt);
+            var firstSheet = mappingFile.GetRefSheetRows()[0];
+
+            // 行全体が選択されている場合は、選択された行のみ（データ開始行より上は対象外）
+            var names = StartingRow > 0
+                ? _excelReader.GetIdNames(firstSheet.RefSheetName, Math.Max(StartingRow, firstSheet.DataStartingRow), EndingRow)
+                : _excelReader.GetIdNames(firstSheet.RefSheetName, firstSheet.DataStartingRow, 0);
+            if (names.Count == 0)
+            {
+                e.Result = new { Text = "生成するデータが存在していません。", Result = false };
+                return;
+            }
+
+            // スクリプトは一回の生成につき一度だけコンパイルする
+            var scripts = new Dictionary<string, MethodInfo>();
+            foreach (var mapping in _mappingData.Mapping.Where(row => !row.IsScriptNull() && !string.IsNullOrEmpty(row.Script)))
+            {
+                if (scripts.ContainsKey(mapping.Script))
+                {
+                    continue;
+                }
+                string errors;
+                var method = CompileScript(mapping.Script, out errors);
+                if (method == null)
+                {
+                    e.Result = new { Text = string.Format("コンテンツコントロール「{0}」のスクリプトをコンパイルできませんでした。\r\n{1}", mapping.WordContentControlTitle, errors), Result = false };
+                    return;
+                }
+                scripts.Add(mapping.Script, method);
+            }
+
+            // 参照シートごとの列IDと列番号
+            var columnIdLists = mappingFile.GetRefSheetRows().ToDictionary(sheet => sheet.RefSheetID,
+                sheet => _excelReader.GetColumnIdList(sheet.ColumnIdRow, sheet.RefSheetName));
+
+            var skippedNames = new List<string>();
+            var writtenCount = 0;
+            WordReader oneFileReader = null;
+            try
+            {
+                for (var i = 0; i < names.Count; i++)
+                {
+                    if (CancelRequested)
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
+
+                    var name = names[i];
+                    var saveFilePath = GetSaveFilePath(name, i + 1, _excelReader.GetRowIDByNamae(firstSheet.RefSheetName, name));
+                    if (!WriteOutToOneFile && File.Exists(saveFilePath) && !OverwriteExistingFiles)
+                    {
+                        // 既存のファイルは上書きしない
+                        skippedNames.Add(name);
+                    }
+                    else
+                    {
+                        var reader = new WordReader(mappingFile.WordTemplateFilePath);
+                        reader.LoadFile();
+                        FillContentControls(reader, name, columnIdLists, scripts);
+
+                        if (!WriteOutToOneFile)
+                        {
+                            SaveDocument(reader, saveFilePath);
+                        }
+                        else if (oneFileReader == null)
+                        {
+                            // 一件目の文書に二件目以降を改ページして追加していく
+                            oneFileReader = reader;
+                        }
+                        else
+                        {
+                            var tempFilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+                            new WordWriter(reader) { SaveFilePath = tempFilePath }.Save();
+                            reader.Dispose();
+
+                            new WordWriter(oneFileReader).InsertPageBreak();
+                            object typeMissing = Type.Missing;
+                            oneFileReader.WordDocument.ActiveWindow.Selection.InsertFile(tempFilePath, ref typeMissing, ref typeMissing, ref typeMissing, ref typeMissing);
+                            File.Delete(tempFilePath);
+                        }
+                        writtenCount++;
+                    }
+
+                    worker.ReportProgress(MaxDataPoints * (i + 1) / names.Count,
+                        string.Format("「{0}」を処理しました。（{1}/{2}件 {3}%）", name, i + 1, names.Count, GetPercentage(i + 1, names.Count)));
+                }
+
+                if (oneFileReader != null)
+                {
+                    SaveDocument(oneFileReader, mappingFile.WriteOutFilePath);
+                    oneFileReader = null;
+                }
+            }
+            finally
+            {
+                if (oneFileReader != null)
+                {
+                    oneFileReader.Dispose();
+                }
+            }
+
+            var text = string.Format("処理が完了し、{0}件の帳票を生成しました。", writtenCount);
+            if (skippedNames.Count > 0)
+            {
+                text += skippedNames.Aggregate("\r\n以下の名前はファイルが既に存在するため生成しませんでした。", (current, skippedName) => current + "\r\n" + skippedName);
+            }
+            e.Result = new { Text = text, Result = writtenCount > 0 };
+        }
+
+        /// <summary>
+        /// 一件分のコンテンツコントロールに値を設定する
+        /// </summary>
+        void FillContentControls(WordReader reader, string name, Dictionary<int, Dictionary<string, int>> columnIdLists, Dictionary<string, MethodInfo> scripts)
+        {
+            foreach (var mapping in _mappingData.Mapping)
+            {
+                //雛形にないコンテンツコントロールは飛ばす
+                var control = GetContentControl(reader.WordDocument.ContentControls, mapping.WordContentControlTitle);
+                if (control == null)
+                {
+                    continue;
+                }
+
+                string text;
+                if (mapping.IsRefSheetIDNull())
+                {
+                    // 固定値
+                    text = mapping.IsLiteralValueNull() ? string.Empty : mapping.LiteralValue;
+                }
+                else
+                {
+                    int columnNumber;
+                    if (!columnIdLists[mapping.RefSheetID].TryGetValue(mapping.ExcelColumnIdName, out columnNumber))
+                    {
+                        continue;
+                    }
+                    // シートにその名前がなければコントロールはそのまま
+                    var values = _excelReader.GetValues(mapping.RefSheetRow.RefSheetName, new List<int> { columnNumber }, name);
+                    if (values == null)
+                    {
+                        continue;
+                    }
+                    text = (string) values[columnNumber].First;
+                }
+
+                MethodInfo script;
+                if (!mapping.IsScriptNull() && scripts.TryGetValue(mapping.Script, out script))
+                {
+                    text = (string) script.Invoke(null, new object[] { text, control });
+                }
+                SetContentControlValue(control, text);
+            }
+        }
+
+        /// <summary>
+        /// 保存先のファイルパスを取得する。名前の前に連番または行番号を付ける。
+        /// </summary>
+        string GetSaveFilePath(string name, int sequentialNumber, int rowIndexNumber)
+        {
+            var fileName = ConvertToZenkaku ? Strings.StrConv(name, VbStrConv.Wide, 1041) : name;
+            if (AssignSequentialNumber)
+            {
+                fileName = sequentialNumber + "_" + fileName;
+            }
+            else if (AssignRowIndexNumber)
+            {
+                fileName = rowIndexNumber + "_" + fileName;
+            }
+            return Path.Combine(OutputDirPath ?? string.Empty, fileName + ".docx");
+        }
+
+        /// <summary>
+        /// 文書を保護して保存し、閉じる
+        /// </summary>
+        void SaveDocument(WordReader reader, string saveFilePath)
+        {
+            var writer = new WordWriter(reader) { SaveFilePath = saveFilePath };
+            if (!string.IsNullOrEmpty(ProtectPassword))
+            {
+                writer.ProtectDocument(ProtectPassword);
+            }
+            writer.Save();
+            reader.Dispose();
+        }
+
+        /// <summary>
+        /// スクリプトをコンパイルし、Main(string value, ContentControl control) を取得する
+        /// </summary>
+        /// <returns>コンパイルできなかった場合は null</returns>
+        MethodInfo CompileScript(string script, out string errors)
+        {
+            var source = string.Concat(_namespaces.Select(ns => "using " + ns + ";\r\n")) + script;
+            var parameters = new CompilerParameters { GenerateInMemory = true };
+            parameters.ReferencedAssemblies.Add("System.dll");
+            parameters.ReferencedAssemblies.Add(typeof(ContentControl).Assembly.Location);
+            parameters.ReferencedAssemblies.Add(typeof(log4net.ILog).Assembly.Location);
+
+            using (var provider = new CSharpCodeProvider())
+            {
+                var results = provider.CompileAssemblyFromSource(parameters, source);
+                errors = string.Join("\r\n", results.Errors.Cast<CompilerError>().Where(error => !error.IsWarning).Select(error => error.ToString()));
+                if (results.Errors.HasErrors)
+                {
+                    return null;
+                }
+                var method = results.CompiledAssembly.GetTypes()
+                    .Select(type => type.GetMethod("Main", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string), typeof(ContentControl) }, null))
+                    .FirstOrDefault(found => found != null);
+                if (method == null)
+                {
+                    errors = "public static string Main(string value, ContentControl control) が見つかりません。";
+                }
+                return method;
+            }
         }
 
         void SetContentControlValue(ContentControl control, string text)

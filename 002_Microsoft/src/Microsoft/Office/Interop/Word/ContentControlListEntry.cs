@@ -28,6 +28,14 @@ namespace Microsoft.Office.Interop.Word
 
 		//
 		// Summary:
+		//     Returns or sets the value of the content control list entry.
+		//
+		// Returns:
+		//     Returns the value of the entry as a ``System.String``.
+		string Value { [return: MarshalAs(UnmanagedType.BStr)][DispId(1)][MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]get; [DispId(1)][param: In][param: MarshalAs(UnmanagedType.BStr)][MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]set; }
+
+		//
+		// Summary:
 		//     This function selects the contents of the object.
 		[DispId(109)]
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
