@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DorlaNex.ExcelAddin.Forms;
+using DorlaNex.ExcelAddin.Properties;
 using Xunit;
 
 namespace DorlaNex.Tests
@@ -26,7 +27,7 @@ namespace DorlaNex.Tests
             // 未設定ならひな形から始まり、ひな形のままのOKは空のスクリプトとして保存される
             var editor = new frmScriptEditor(button);
             editor.Show();
-            Assert.NotEqual(string.Empty, Find<TextBox>(editor, "txtScript").Text);
+            Assert.Equal(Settings.Default.ScriptMainCS, Find<TextBox>(editor, "txtScript").Text);
             Find<Button>(editor, "btnOK").PerformClick();
             Assert.Equal(string.Empty, button.Script);
             Assert.Equal(1, changed);

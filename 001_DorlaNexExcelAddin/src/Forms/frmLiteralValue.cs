@@ -43,14 +43,14 @@ namespace DorlaNex.ExcelAddin.Forms
             // lblPrompt
             // 
             this.lblPrompt.AutoEllipsis = true;
-            this.lblPrompt.Location = new System.Drawing.Point(12, 12);
+            this.lblPrompt.Location = new System.Drawing.Point(12, 9);
             this.lblPrompt.Name = "lblPrompt";
-            this.lblPrompt.Size = new System.Drawing.Size(340, 12);
+            this.lblPrompt.Size = new System.Drawing.Size(340, 30);
             this.lblPrompt.TabIndex = 0;
             // 
             // txtLiteralValue
             // 
-            this.txtLiteralValue.Location = new System.Drawing.Point(12, 32);
+            this.txtLiteralValue.Location = new System.Drawing.Point(12, 42);
             this.txtLiteralValue.Name = "txtLiteralValue";
             this.txtLiteralValue.Size = new System.Drawing.Size(340, 19);
             this.txtLiteralValue.TabIndex = 1;
@@ -58,7 +58,7 @@ namespace DorlaNex.ExcelAddin.Forms
             // btnOK
             // 
             this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.btnOK.Location = new System.Drawing.Point(196, 64);
+            this.btnOK.Location = new System.Drawing.Point(196, 74);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(75, 23);
             this.btnOK.TabIndex = 2;
@@ -68,7 +68,7 @@ namespace DorlaNex.ExcelAddin.Forms
             // btnCancel
             // 
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.btnCancel.Location = new System.Drawing.Point(277, 64);
+            this.btnCancel.Location = new System.Drawing.Point(277, 74);
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(75, 23);
             this.btnCancel.TabIndex = 3;
@@ -81,7 +81,7 @@ namespace DorlaNex.ExcelAddin.Forms
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new System.Drawing.Size(364, 99);
+            this.ClientSize = new System.Drawing.Size(364, 109);
             this.Controls.Add(this.lblPrompt);
             this.Controls.Add(this.txtLiteralValue);
             this.Controls.Add(this.btnOK);

@@ -20,9 +20,12 @@ namespace DorlaNex.ExcelAddin.Forms
         /// <param name="max">進捗の最大値（生成処理が最後に報告する値）</param>
         public frmProgressBar(int max)
         {
+            // 閉じるボタンのないウィンドウはタイトルが空だとタイトルバーを持たないため、
+            // サイズが決まる InitializeComponent より先にタイトルを設定する
+            this.Text = DorlaNex.ExcelAddin.Properties.Settings.Default.AppName;
+
             InitializeComponent();
 
-            this.Text = DorlaNex.ExcelAddin.Properties.Settings.Default.AppName;
             this.progressBar.Maximum = max;
         }
 
@@ -67,9 +70,9 @@ namespace DorlaNex.ExcelAddin.Forms
             // lblStatus
             // 
             this.lblStatus.AutoEllipsis = true;
-            this.lblStatus.Location = new System.Drawing.Point(12, 12);
+            this.lblStatus.Location = new System.Drawing.Point(12, 10);
             this.lblStatus.Name = "lblStatus";
-            this.lblStatus.Size = new System.Drawing.Size(376, 12);
+            this.lblStatus.Size = new System.Drawing.Size(376, 16);
             this.lblStatus.TabIndex = 0;
             this.lblStatus.Text = "帳票を生成しています...";
             // 
