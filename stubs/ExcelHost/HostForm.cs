@@ -85,7 +85,18 @@ namespace ExcelHost
             {
                 button.Image = adxButton.ImageList.Images[adxButton.Image];
             }
-            button.Click += (sender, e) => adxButton.PerformClick();
+            button.Click += (sender, e) =>
+            {
+                // Office と同じく、アドインのイベント処理から漏れた例外はホストが表示する
+                try
+                {
+                    adxButton.PerformClick();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, _excel.Caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            };
             _buttons.Add(button, adxButton);
             return button;
         }

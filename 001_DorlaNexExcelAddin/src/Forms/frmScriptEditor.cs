@@ -32,6 +32,8 @@ namespace DorlaNex.ExcelAddin.Forms
             this.txtScript.Text = string.IsNullOrEmpty(button.Script)
                 ? Settings.Default.ScriptMainCS
                 : button.Script;
+            // 表示時に全文が選択されて打鍵で消えないように、カーソルを先頭に置く
+            this.txtScript.Select(0, 0);
         }
 
         /// <summary>
