@@ -22,20 +22,31 @@ namespace ExcelHost
             Size = new Size(1000, 700);
             Text = excel.Caption;
 
-            var ribbon = new TabControl { Dock = DockStyle.Top, Height = 130 };
+            var ribbon = new TabControl { Dock = DockStyle.Top, Height = 150 };
             foreach (var tab in module.GetContainer().Components.OfType<ADXRibbonTab>())
             {
                 var page = new TabPage(tab.Caption);
                 var groups = new FlowLayoutPanel { Dock = DockStyle.Fill };
                 foreach (var group in tab.Controls)
                 {
-                    var box = new GroupBox { Text = group.Caption, AutoSize = true };
-                    var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true };
-                    foreach (var button in group.Controls.OfType<ADXRibbonButton>())
+                    // 大きいボタンは横に並び、小さいボタンは縦に三つまで並ぶ
+                    var box = new GroupBox { Text = group.Caption, Height = 112 };
+                    int x = 6, y = 18, columnWidth = 0;
+                    foreach (var adxButton in group.Controls.OfType<ADXRibbonButton>())
                     {
-                        panel.Controls.Add(CreateButton(button));
+                        var button = CreateButton(adxButton);
+                        if (y + button.Height > 102)
+                        {
+                            x += columnWidth + 4;
+                            y = 18;
+                            columnWidth = 0;
+                        }
+                        button.Location = new Point(x, y);
+                        y += button.Height + 2;
+                        columnWidth = Math.Max(columnWidth, button.Width);
+                        box.Controls.Add(button);
                     }
-                    box.Controls.Add(panel);
+                    box.Width = x + columnWidth + 6;
                     groups.Controls.Add(box);
                 }
                 page.Controls.Add(groups);

@@ -25,7 +25,14 @@ namespace DorlaNex.Tests
 
         public JobTests()
         {
-            Settings.Default.Reset();
+            // 初めて使う利用者と同じく、保存された設定のない状態から始める
+            // (Mono はユーザー設定を LocalApplicationData/<会社名>/<アセンブリ名>_…/user.config に置く)
+            foreach (var dir in Directory.GetDirectories(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData))
+                                         .SelectMany(company => Directory.GetDirectories(company, "DorlaNex.Tests*")))
+            {
+                File.Delete(Path.Combine(dir, "user.config"));
+            }
+            Settings.Default.Reload();
             // 起動時の利用登録チェック: 登録サーバーは拒否するので、登録画面が表示される
             _user.Then(form => { Assert.IsType<frmRegister>(form); form.Close(); });
             var excel = new Excel.Application();
@@ -142,6 +149,9 @@ namespace DorlaNex.Tests
             Settings.Default.Reload();
             Assert.True(Settings.Default.ConvertToZenkaku);
             Assert.Equal(3, Settings.Default.DataStartingRow1);
+            // 触れなかった設定は表示された値のまま、既定値のままの設定も空にならずに保存される
+            Assert.Equal(1, Settings.Default.ColumnIdRow1);
+            Assert.Equal("帳票かんたん作成", Settings.Default.AppName);
 
             _user.Then(form =>
             {

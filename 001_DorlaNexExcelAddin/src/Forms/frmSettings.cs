@@ -45,14 +45,11 @@ namespace DorlaNex.ExcelAddin.Forms
         {
             // 各種項目をセットする
             // キーカラム行
-            txtColumnIdRow.Text = DorlaNex.ExcelAddin.Properties.Settings.Default.ColumnIdRow1.
-                ToString(CultureInfo.InvariantCulture);
+            txtColumnIdRow.Value = DorlaNex.ExcelAddin.Properties.Settings.Default.ColumnIdRow1;
             // データ開始
-            txtDataStartingRow.Text = DorlaNex.ExcelAddin.Properties.Settings.Default.DataStartingRow1.
-                ToString(CultureInfo.InvariantCulture);
+            txtDataStartingRow.Value = DorlaNex.ExcelAddin.Properties.Settings.Default.DataStartingRow1;
             // 最大走査
-            this.txtMaxScanColumnNumber.Text = DorlaNex.ExcelAddin.Properties.Settings.Default.MaxScanColumnNumber.
-                ToString(CultureInfo.InvariantCulture);
+            this.txtMaxScanColumnNumber.Value = DorlaNex.ExcelAddin.Properties.Settings.Default.MaxScanColumnNumber;
             // 全角チェック
             this.chkZenkaku.Checked = DorlaNex.ExcelAddin.Properties.Settings.Default.ConvertToZenkaku;
             // テンプレートパス
