@@ -138,7 +138,8 @@ namespace ExcelHost
             _grid.Columns.Clear();
             for (var column = 1; column <= columnCount; column++)
             {
-                _grid.Columns.Add("c" + column, ColumnName(column));
+                // 列の見出しは Excel のアドレス ($A$1) の列名
+                _grid.Columns.Add("c" + column, sheet.Cells[1, column].get_Address().Split('$')[1]);
                 _grid.Columns[column - 1].SortMode = DataGridViewColumnSortMode.NotSortable;
             }
             for (var row = 1; row <= rowCount; row++)
@@ -173,16 +174,6 @@ namespace ExcelHost
             var right = cells.Max(c => c.ColumnIndex) + 1;
             var range = sheet.get_Range(sheet.Cells[top, left], sheet.Cells[bottom, right]);
             _excel.Selection = _grid.SelectedRows.Count == bottom - top + 1 ? range.EntireRow : range;
-        }
-
-        private static string ColumnName(int column)
-        {
-            var name = string.Empty;
-            for (; column > 0; column = (column - 1) / 26)
-            {
-                name = (char) ('A' + (column - 1) % 26) + name;
-            }
-            return name;
         }
     }
 }

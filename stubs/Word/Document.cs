@@ -88,6 +88,14 @@ namespace Microsoft.Office.Interop.Word
             ref object AddBiDiMarks)
         {
             _path = (string)FileName;
+            WriteFile();
+        }
+
+        /// <summary>
+        /// メモリ上のパッケージを現在のパスのファイルに書き出す
+        /// </summary>
+        private void WriteFile()
+        {
             _package.Save();
             File.WriteAllBytes(_path, _stream.ToArray());
         }
@@ -99,8 +107,7 @@ namespace Microsoft.Office.Interop.Word
         {
             if (SaveChanges is WdSaveOptions.wdSaveChanges)
             {
-                _package.Save();
-                File.WriteAllBytes(_path, _stream.ToArray());
+                WriteFile();
             }
             _package.Dispose();
             _stream.Dispose();
