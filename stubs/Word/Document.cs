@@ -3,14 +3,18 @@
 // 保存・保護・保護解除を行う。このプロジェクトが呼ぶメンバーだけを持つ。
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
+using V = DocumentFormat.OpenXml.Vml;
 using W = DocumentFormat.OpenXml.Wordprocessing;
+using WP = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 
 namespace Microsoft.Office.Interop.Word
 {
@@ -49,11 +53,11 @@ namespace Microsoft.Office.Interop.Word
         }
 
         /// <summary>
-        /// 図形のコレクション (スタンドインは図形を読まないので常に空)
+        /// 本文の浮動図形のコレクション (文書順)
         /// </summary>
         public Shapes Shapes
         {
-            get { return new Shapes(); }
+            get { return new Shapes(Body); }
         }
 
         internal W.Body Body
@@ -223,13 +227,40 @@ namespace Microsoft.Office.Interop.Word
     }
 
     /// <summary>
-    /// 図形のコレクション
+    /// 図形のコレクション: 浮動図形 (wp:anchor の描画と、style が position:absolute の w:pict 直下の VML 図形) を文書順に並べる。
+    /// 行内の図 (wp:inline) と行内の VML 図形は Word でも InlineShapes に入るので含めない。
+    /// mc:AlternateContent の代替表現 (mc:Fallback) は同じ図形なので数えない。
     /// </summary>
     public class Shapes : IEnumerable
     {
+        private readonly List<Shape> _shapes;
+
+        internal Shapes(OpenXmlElement container)
+        {
+            _shapes = container.Descendants()
+                .Where(e => IsFloating(e) && !e.Ancestors<AlternateContentFallback>().Any())
+                .Select(e => (Shape)new FloatingShape(e))
+                .ToList();
+        }
+
+        private static bool IsFloating(OpenXmlElement element)
+        {
+            if (element is WP.Anchor)
+            {
+                return true;
+            }
+            // v:shapetype は図形の型の定義で、図形ではない
+            if (!(element.Parent is W.Picture) || element.NamespaceUri != "urn:schemas-microsoft-com:vml" || element is V.Shapetype)
+            {
+                return false;
+            }
+            var style = element.GetAttributes().FirstOrDefault(a => a.LocalName == "style" && a.NamespaceUri == string.Empty).Value;
+            return style != null && Regex.IsMatch(style, @"(^|;)\s*position\s*:\s*absolute", RegexOptions.IgnoreCase);
+        }
+
         public IEnumerator GetEnumerator()
         {
-            return Enumerable.Empty<Shape>().GetEnumerator();
+            return _shapes.GetEnumerator();
         }
     }
 
@@ -238,5 +269,18 @@ namespace Microsoft.Office.Interop.Word
     /// </summary>
     public interface Shape
     {
+    }
+
+    /// <summary>
+    /// 浮動図形 1 つ (wp:anchor または VML の図形要素)
+    /// </summary>
+    internal class FloatingShape : Shape
+    {
+        internal FloatingShape(OpenXmlElement element)
+        {
+            Element = element;
+        }
+
+        internal OpenXmlElement Element { get; }
     }
 }

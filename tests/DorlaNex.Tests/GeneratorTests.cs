@@ -11,9 +11,14 @@ namespace DorlaNex.Tests
     /// <summary>
     /// ReportingGenerator.Generate の規則（出力ファイル名、上書き、保護、一つのファイル、行選択、スクリプト、キャンセル）
     /// </summary>
-    public class GeneratorTests
+    public class GeneratorTests : System.IDisposable
     {
         private readonly TestData _data = new TestData();
+
+        public void Dispose()
+        {
+            _data.Dispose();
+        }
 
         private ReportingGenerator CreateGenerator(ExcelToWordMapping mapping)
         {

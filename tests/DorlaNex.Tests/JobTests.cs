@@ -45,6 +45,7 @@ namespace DorlaNex.Tests
         public void Dispose()
         {
             _user.Dispose();
+            _data.Dispose();
             Settings.Default.Reset();
         }
 

@@ -6,9 +6,9 @@ using DorlaNex.Office;
 namespace DorlaNex.Tests
 {
     /// <summary>
-    /// テストデータ: 一時フォルダにコピーしたブックと雛形、それを使うマッピング
+    /// テストデータ: 一時フォルダにコピーしたブックと雛形、それを使うマッピング。Dispose でフォルダごと消す。
     /// </summary>
-    internal sealed class TestData
+    internal sealed class TestData : IDisposable
     {
         public TestData()
         {
@@ -23,6 +23,11 @@ namespace DorlaNex.Tests
         public string OutputDir { get; }
         public string BookPath { get; }
         public string TemplatePath { get; }
+
+        public void Dispose()
+        {
+            System.IO.Directory.Delete(Directory, true);
+        }
 
         private string Copy(string name)
         {

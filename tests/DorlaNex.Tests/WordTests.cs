@@ -96,6 +96,39 @@ namespace DorlaNex.Tests
             reopened.Dispose();
         }
 
+        /// <summary>
+        /// 本文が指定の XML の文書を _outPath に作る
+        /// </summary>
+        private void CreateDocument(string bodyXml)
+        {
+            using (var document = WordprocessingDocument.Create(_outPath, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+            {
+                document.AddMainDocumentPart().Document = new W.Document(
+                    "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\" xmlns:wp=\"http://schemas.openxmlformats.org/drawingml/2006/wordprocessingDrawing\"" +
+                    " xmlns:v=\"urn:schemas-microsoft-com:vml\" xmlns:mc=\"http://schemas.openxmlformats.org/markup-compatibility/2006\"><w:body>" + bodyXml + "</w:body></w:document>");
+            }
+        }
+
+        [Fact]
+        public void GetShapes_CountsFloatingShapesOnly()
+        {
+            const string anchor = "<w:drawing><wp:anchor><wp:docPr id=\"1\" name=\"a\"/></wp:anchor></w:drawing>";
+            const string floatingVml = "<w:pict><v:rect style=\"position:absolute;width:10pt\"/></w:pict>";
+            CreateDocument("<w:p><w:r>" + anchor + "</w:r><w:r>" + floatingVml + "</w:r>" +
+                "<w:r><w:drawing><wp:inline><wp:docPr id=\"2\" name=\"b\"/></wp:inline></w:drawing></w:r>" +
+                "<w:r><w:pict><v:shapetype id=\"t\"/><v:rect style=\"width:10pt\"/></w:pict></w:r></w:p>");
+            var reader = Load(_outPath);
+            Assert.Equal(2, reader.GetShapes().Count);
+            reader.Dispose();
+
+            // 代替表現 (mc:Fallback) の VML は同じ図形なので一つと数える
+            CreateDocument("<w:p><w:r><mc:AlternateContent><mc:Choice Requires=\"wps\">" + anchor + "</mc:Choice>" +
+                "<mc:Fallback>" + floatingVml + "</mc:Fallback></mc:AlternateContent></w:r></w:p>");
+            reader = Load(_outPath);
+            Assert.Single(reader.GetShapes());
+            reader.Dispose();
+        }
+
         [Fact]
         public void ProtectDocument_SavedFile_UnprotectsOnlyWithTheRightPassword()
         {
