@@ -372,8 +372,8 @@ namespace DorlaNex.ExcelAddin
 
         private bool ExcelFileLoaded()
         {
-            // A workbook that has never been saved has an empty Path, so it counts as not loaded.
-            if (string.IsNullOrEmpty(ExcelApp.ActiveWorkbook.Path))
+            // No workbook open, or one that has never been saved (empty Path), counts as not loaded.
+            if (ExcelApp.ActiveWorkbook == null || string.IsNullOrEmpty(ExcelApp.ActiveWorkbook.Path))
             {
                 return false;
             }
@@ -434,13 +434,8 @@ namespace DorlaNex.ExcelAddin
                     return;
                 }
 
-                // The reader is built once, from the first active workbook seen. Later
-                // WorkbookOpen events keep the existing reader.
-                if (_excelReader == null)
-                {
-                    _excelReader = new ExcelReader(ExcelApp.Application.ActiveWorkbook,
-                                                   Settings.Default.MaxScanColumnNumber);
-                }
+                _excelReader = new ExcelReader(ExcelApp.Application.ActiveWorkbook,
+                                               Settings.Default.MaxScanColumnNumber);
 
                 // もしExcelファイルが開かれていたら、ファイル名を取得し、アプリケーション設定に保存しておく。
                 Settings.Default.ExcelFilePath = ExcelApp.Application.ActiveWorkbook.FullName;
@@ -462,6 +457,7 @@ namespace DorlaNex.ExcelAddin
         {
             var frmRegister = new frmRegister();
             frmRegister.ShowDialog();
+            frmRegister.Dispose();
         }
 
         /// <summary>
@@ -551,6 +547,7 @@ namespace DorlaNex.ExcelAddin
         {
             var frmSettings = new frmSettings(_logDir);
             frmSettings.ShowDialog();
+            frmSettings.Dispose();
         }
 
         /// <summary>
@@ -636,7 +633,11 @@ namespace DorlaNex.ExcelAddin
                         {
                             _data.MappingFile[0].WriteOutFilePath = saveFileDialog.FileName;
                             _data.AcceptChanges();
-                            _data.WriteXml(Settings.Default.MappingDataFilePath);
+                            // マッピングファイルがない（未保存、又は新しいブックを開いた）場合は書き込まない
+                            if (!string.IsNullOrEmpty(Settings.Default.MappingDataFilePath))
+                            {
+                                _data.WriteXml(Settings.Default.MappingDataFilePath);
+                            }
                         }
 
                         // Choosing the template itself as the output file would overwrite it, so
@@ -670,7 +671,10 @@ namespace DorlaNex.ExcelAddin
                         Settings.Default.OutputDirectory =
                             folderBrowserDialog.SelectedPath;
                         _data.AcceptChanges();
-                        _data.WriteXml(Settings.Default.MappingDataFilePath);
+                        if (!string.IsNullOrEmpty(Settings.Default.MappingDataFilePath))
+                        {
+                            _data.WriteXml(Settings.Default.MappingDataFilePath);
+                        }
                     }
                     else
                     {
@@ -760,7 +764,11 @@ namespace DorlaNex.ExcelAddin
             }
             finally
             {
-                EnableDisableUi(true);
+                // 生成処理の実行中はボタンを使用不可のままにし、完了時に GeneratorOnCompleted で戻す
+                if (_worker == null || !_worker.IsBusy)
+                {
+                    EnableDisableUi(true);
+                }
             }
         }
 
@@ -800,6 +808,7 @@ namespace DorlaNex.ExcelAddin
                 _progressBar.Close();
                 _progressBar.Dispose();
             }
+            EnableDisableUi(true);
 
             // Error and Cancelled are checked before Result because reading
             // RunWorkerCompletedEventArgs.Result throws when the work failed or was cancelled.
@@ -981,7 +990,10 @@ namespace DorlaNex.ExcelAddin
                         // template path. Otherwise control falls through to OpenMappingWindow.
                         if (_data.MappingFile.Count == 0 || string.IsNullOrEmpty(_data.MappingFile[0].WordTemplateFilePath))
                         {
-                            LoadWordTemplate();
+                            if (!LoadWordTemplate())
+                            {
+                                return;
+                            }
                             promptResult =
                                 MessageBox.Show(
                                     string.Format(
@@ -1013,7 +1025,10 @@ namespace DorlaNex.ExcelAddin
 
                 if (_data.MappingFile.Count == 0 || string.IsNullOrEmpty(_data.MappingFile[0].WordTemplateFilePath))
                 {
-                    LoadWordTemplate();
+                    if (!LoadWordTemplate())
+                    {
+                        return;
+                    }
                     promptResult =
                         MessageBox.Show(
                             string.Format(
@@ -1062,7 +1077,7 @@ namespace DorlaNex.ExcelAddin
                 }
 
                 // マッピング用データを取得する
-                var sheetList = ExcelApp.Sheets.Cast<Worksheet>().Select(sheet => sheet.Name).ToList();
+                var sheetList = ExcelApp.Sheets.OfType<Worksheet>().Select(sheet => sheet.Name).ToList();
 
                 // The reader is created here when no workbook was active during LoadInitialUi.
                 if (_excelReader == null)
@@ -1075,6 +1090,7 @@ namespace DorlaNex.ExcelAddin
                 // マッピング画面を開く
                 var frmMapping = new frmMapping(_excelReader, sheetList, _data);
                 frmMapping.ShowDialog();
+                frmMapping.Dispose();
 
                 // 生成処理をする
                 if (frmMapping.DoSeisei)

@@ -54,10 +54,11 @@ namespace DorlaNex.ExcelAddin
                     }
                     else
                     {
-                        var wordReader = new WordReader(mappingRow.WordTemplateFilePath);
-                        wordReader.LoadFile();
-                        ccs = wordReader.GetContentControlTitles();
-                        wordReader.Dispose();
+                        using (var wordReader = new WordReader(mappingRow.WordTemplateFilePath))
+                        {
+                            wordReader.LoadFile();
+                            ccs = wordReader.GetContentControlTitles();
+                        }
                     }
 
 
@@ -104,7 +105,11 @@ namespace DorlaNex.ExcelAddin
                                     continue;
 
                                 errors.Add(string.Format("雛形のワードファイル「{0}」にはコンテンツコントロール「{1}」が存在しません。", mappingRow.WordTemplateFilePath, itemNameRow.WordContentControlTitle));
-                                result = DataValidationResult.Ok;
+                                // 先に見つかったエラー (NotGood) は警告 (Ok) に下げない
+                                if (result == DataValidationResult.Good)
+                                {
+                                    result = DataValidationResult.Ok;
+                                }
                             }
                         }
                     }

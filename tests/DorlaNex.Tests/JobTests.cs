@@ -61,7 +61,12 @@ namespace DorlaNex.Tests
 
         private void Click(string caption)
         {
-            _module.GetContainer().Components.OfType<ADXRibbonButton>().Single(button => button.Caption == caption).PerformClick();
+            RibbonButton(caption).PerformClick();
+        }
+
+        private ADXRibbonButton RibbonButton(string caption)
+        {
+            return _module.GetContainer().Components.OfType<ADXRibbonButton>().Single(button => button.Caption == caption);
         }
 
         [Fact]
@@ -125,21 +130,85 @@ namespace DorlaNex.Tests
             // ブックを開いたまま既存のマッピングを読み込み、「生成しますか？」に「はい」
             _user.ChooseFile(mappingPath).Answer("Yes").Answer("OK").Answer("OK").Answer("No");
             Click("既存のマッピングを読み込む");
+            // 生成中はボタンが使用不可で、完了すると戻る
+            Assert.False(RibbonButton("生成する").Enabled);
             _user.WaitUntil(() => _user.Done);
+            Assert.True(RibbonButton("生成する").Enabled);
             Assert.Equal("山田太郎", TestData.ControlText(Path.Combine(_data.OutputDir, "A001.docx"), "氏名"));
             Assert.Contains("3件", _user.Seen[_user.Seen.Count - 2]);
 
+            // 別のブックを開いてから生成すると、そのブックのデータで生成される（マッピングファイルのパスは消える）。
             // 設定は生成に引き渡される: 連番付き
+            _module.ExcelApp.Workbooks.Open(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "book2.xlsx"));
             Settings.Default.AssignSequentialNumber = true;
             _user.Answer("OK").Answer("OK").Answer("No");
             Click("生成する");
             _user.WaitUntil(() => _user.Done);
-            Assert.True(File.Exists(Path.Combine(_data.OutputDir, "3_abc01.docx")), string.Join(" / ", _user.Seen));
+            Assert.True(File.Exists(Path.Combine(_data.OutputDir, "3_xyz01.docx")), string.Join(" / ", _user.Seen));
+        }
+
+        [Fact]
+        public void LoadExistingMapping_WithMissingColumnAndControl_ReportsError()
+        {
+            var mappingPath = Path.Combine(_data.Directory, "mapping.xml");
+            var mapping = _data.CreateMapping();
+            var row = mapping.Mapping.Single(m => m.WordContentControlTitle == "金額");
+            row.ExcelColumnIdName = "無い列";
+            row.WordContentControlTitle = "無い項目";
+            mapping.WriteXml(mappingPath);
+
+            // 列がないエラーは、後に見つかったコンテンツコントロールがない警告に下がらない
+            _user.ChooseFile(mappingPath).Answer("Yes");
+            Click("既存のマッピングを読み込む");
+            Assert.StartsWith("エラー：", _user.Seen.Last());
+            Assert.Contains("無い項目", _user.Seen.Last());
+        }
+
+        [Fact]
+        public void Mapping_KeepsRowsOfControlsMissingFromTheTemplate()
+        {
+            var mappingPath = Path.Combine(_data.Directory, "mapping.xml");
+            var mapping = _data.CreateMapping();
+            mapping.Mapping.Single(m => m.WordContentControlTitle == "ランク").WordContentControlTitle = "旧項目";
+            mapping.WriteXml(mappingPath);
+
+            // 雛形にない「旧項目」の削除を断って保存しても、その行は残る
+            _user.ChooseFile(mappingPath).Answer("No");
+            Click("既存のマッピングを読み込む");
+            _user.Then(form =>
+                {
+                    TestUser.Find<FlowLayoutPanel>(form, "flpContentControlList").Controls.Cast<MappingButton>()
+                        .Single(b => b.ContentControlTitle == "旧項目").PerformClick();
+                    TestUser.Click(form, "保存");
+                    form.Close();
+                })
+                .Answer("No")
+                .Answer("OK");
+            Click("マッピング");
+            Assert.True(_user.Done, string.Join(" / ", _user.Seen));
+
+            var saved = new ExcelToWordMapping();
+            saved.ReadXml(mappingPath);
+            var kept = saved.Mapping.Single(m => m.WordContentControlTitle == "旧項目");
+            Assert.Equal("ランク", kept.ExcelColumnIdName);
+            Assert.Equal("名簿", kept.RefSheetRow.RefSheetName);
+        }
+
+        [Fact]
+        public void Mapping_WithNoWorkbookOpen_OffersToOpenOne()
+        {
+            _module.ExcelApp.Quit();
+            _user.Answer("Yes").ChooseFile(_data.BookPath).Answer("No");
+            Click("マッピング");
+            Assert.True(_user.Done);
+            Assert.Equal("Excelファイルが読み込まれていません。読み込みますか？", _user.Seen[1]);
         }
 
         [Fact]
         public void Settings_SaveAndReload()
         {
+            // 100 を超える列番号も、そのまま表示され保存される
+            Settings.Default.MaxScanColumnNumber = 200;
             _user.Then(form =>
             {
                 TestUser.Find<CheckBox>(form, "chkZenkaku").Checked = true;
@@ -152,6 +221,7 @@ namespace DorlaNex.Tests
             Assert.Equal(3, Settings.Default.DataStartingRow1);
             // 触れなかった設定は表示された値のまま、既定値のままの設定も空にならずに保存される
             Assert.Equal(1, Settings.Default.ColumnIdRow1);
+            Assert.Equal(200, Settings.Default.MaxScanColumnNumber);
             Assert.Equal("帳票かんたん作成", Settings.Default.AppName);
 
             _user.Then(form =>

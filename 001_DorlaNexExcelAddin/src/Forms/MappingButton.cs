@@ -259,6 +259,7 @@ namespace DorlaNex.ExcelAddin.Forms
 					MappingChanged(this, null);
 				}
 			}
+			inputBox.Dispose();
 		}
 
 		/// <summary>
@@ -311,7 +312,10 @@ namespace DorlaNex.ExcelAddin.Forms
 			if (item != null)
 			{
 				Mapped = true;
+				// 固定値と同じく、列の割り当てを外す
+				ExcelColumnIdName = string.Empty;
 				LiteralValue = item.Text;
+				RefSheetName = string.Empty;
 				// This also covers an empty item text, which LiteralValue alone would not mark as
 				// Literal.
 				DataStatus = ContentControlDataStatus.Literal;
@@ -369,7 +373,9 @@ namespace DorlaNex.ExcelAddin.Forms
 			graphics.FillRectangle(brush, graphics.VisibleClipBounds);
 			brush.Dispose();
 
+			var oldImage = Image;
 			Image = bitmap;
+			oldImage?.Dispose();
 			
 			if (!string.IsNullOrEmpty(_script))
 			{

@@ -66,10 +66,12 @@ namespace DorlaNex.ExcelAddin.Forms
             lnkWordTemplateFile.Text = Settings.Default.WordDocTemplatePath;
 
             // Wordのコンテンツコントロールリストを読み込む
-            var wordReader = new WordReader(Settings.Default.WordDocTemplatePath);
-            wordReader.LoadFile();
-            var contentControlTitles = wordReader.GetContentControlTitles();
-            wordReader.Dispose();
+            List<ContentControl> contentControlTitles;
+            using (var wordReader = new WordReader(Settings.Default.WordDocTemplatePath))
+            {
+                wordReader.LoadFile();
+                contentControlTitles = wordReader.GetContentControlTitles();
+            }
 
             PopulateContentControls(_data, contentControlTitles, toolTip);
         }
@@ -125,13 +127,32 @@ namespace DorlaNex.ExcelAddin.Forms
             {
                 // Adds one button per mapping row whose title is no longer in the template. These
                 // buttons get no drag handlers, so they cannot take a drop; clicking them only
-                // offers removal. Their saved column or literal is not copied to the button.
+                // offers removal. Their saved sheet, column, literal and script are copied to the
+                // button, so saving keeps the row unless the button was removed.
                 if (m.IsWordContentControlTitleNull() || ContentControlExists(actualContentControlList, m.WordContentControlTitle))
                 {
                     continue;
                 }
 
                 var button = new MappingButton(m.WordContentControlTitle, m.WordContentControlTitle, m.WordContentControlTitle, false, null);
+                if (m.RefSheetRow != null && !m.RefSheetRow.IsRefSheetNameNull())
+                {
+                    button.RefSheetName = m.RefSheetRow.RefSheetName;
+                }
+                if (!m.IsExcelColumnIdNameNull())
+                {
+                    button.ExcelColumnIdName = m.ExcelColumnIdName;
+                }
+                if (!m.IsLiteralValueNull())
+                {
+                    button.LiteralValue = m.LiteralValue;
+                }
+                if (!m.IsScriptNull())
+                {
+                    button.Script = m.Script;
+                }
+                // 割り当てで変わった色を「存在しない」に戻す
+                button.ContentControlExists = false;
                 button.Click += button_Click;
                 flpContentControlList.Controls.Add(button);
             }

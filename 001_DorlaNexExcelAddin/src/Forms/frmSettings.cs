@@ -168,9 +168,9 @@ namespace DorlaNex.ExcelAddin.Forms
             DialogResult result = MessageBox.Show(this, "本当にすべてのログを削除してもよろしいですか？",
                 DorlaNex.ExcelAddin.Properties.Settings.Default.AppName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-            // Any failure, such as a locked log file, is swallowed without a message. Items
-            // deleted before the failure stay deleted and the rest remain. The completion message
-            // is also shown when the log directory does not exist.
+            // Any failure, such as a locked log file, is shown as an error. Items deleted before
+            // the failure stay deleted and the rest remain. The completion message is also shown
+            // when the log directory does not exist.
             try
             {
                 // はいの場合
@@ -205,8 +205,9 @@ namespace DorlaNex.ExcelAddin.Forms
 
                 }
             }
-            catch (System.Exception) {
-                // nothing
+            catch (System.Exception ex) {
+                // 削除できなかったことを知らせる
+                DorlaNex.Core.ExceptionHandler.Handle(ex);
             }
         }
 
@@ -276,6 +277,7 @@ namespace DorlaNex.ExcelAddin.Forms
             // txtMaxScanColumnNumber
             // 
             this.txtMaxScanColumnNumber.Location = new System.Drawing.Point(113, 74);
+            this.txtMaxScanColumnNumber.Maximum = new decimal(new int[] { 16384, 0, 0, 0 });
             this.txtMaxScanColumnNumber.Name = "txtMaxScanColumnNumber";
             this.txtMaxScanColumnNumber.Size = new System.Drawing.Size(49, 19);
             this.txtMaxScanColumnNumber.TabIndex = 5;
@@ -292,6 +294,7 @@ namespace DorlaNex.ExcelAddin.Forms
             // txtDataStartingRow
             // 
             this.txtDataStartingRow.Location = new System.Drawing.Point(113, 48);
+            this.txtDataStartingRow.Maximum = new decimal(new int[] { 1048576, 0, 0, 0 });
             this.txtDataStartingRow.Name = "txtDataStartingRow";
             this.txtDataStartingRow.Size = new System.Drawing.Size(49, 19);
             this.txtDataStartingRow.TabIndex = 3;
@@ -308,6 +311,7 @@ namespace DorlaNex.ExcelAddin.Forms
             // txtColumnIdRow
             // 
             this.txtColumnIdRow.Location = new System.Drawing.Point(113, 23);
+            this.txtColumnIdRow.Maximum = new decimal(new int[] { 1048576, 0, 0, 0 });
             this.txtColumnIdRow.Name = "txtColumnIdRow";
             this.txtColumnIdRow.Size = new System.Drawing.Size(49, 19);
             this.txtColumnIdRow.TabIndex = 1;
@@ -470,9 +474,8 @@ namespace DorlaNex.ExcelAddin.Forms
         private GroupBox grpKihonSettei;
         private Label lblColumnIdRow;
         /// <summary>
-        /// No Minimum or Maximum is set, so these three inputs keep the NumericUpDown default range
-        /// of 0 to 100. A stored value such as 150 is constrained to 100 when Value is read on
-        /// save.
+        /// The Maximum of these three inputs is Excel's last row (1048576) or last column (16384),
+        /// so a stored row or column setting within a sheet's size is shown and saved unchanged.
         /// </summary>
         private NumericUpDown txtColumnIdRow;
         private NumericUpDown txtDataStartingRow;
