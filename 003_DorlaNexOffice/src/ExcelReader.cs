@@ -70,12 +70,14 @@ namespace DorlaNex.Office
             if (_excel != null)
             {
                 // Quit is called before the releases, so the workbook and application must not be
-                // used after Dispose.
+                // used after Dispose. The active workbook is read before Quit, while Excel still
+                // answers.
+                var activeWorkbook = _excel.ActiveWorkbook;
                 _excel.Quit();
 
-                if (_excel.ActiveWorkbook != null)
+                if (activeWorkbook != null)
                 {
-                    Marshal.FinalReleaseComObject(_excel.ActiveWorkbook);
+                    Marshal.FinalReleaseComObject(activeWorkbook);
                 }
 
                 Marshal.FinalReleaseComObject(_excel);
@@ -124,7 +126,16 @@ namespace DorlaNex.Office
             }
 
             _excel = new Application();
-            _workbook = _excel.Workbooks.Open(FilePath);
+            try
+            {
+                _workbook = _excel.Workbooks.Open(FilePath);
+            }
+            catch
+            {
+                // 開けなかった場合は、起動したExcelを終了してから例外を伝える
+                _excel.Quit();
+                throw;
+            }
         }
 
         public Dictionary<int, Pair> GetValues(string sheetName, List<int> targetColumnNumbers, string namae)
@@ -185,9 +196,8 @@ namespace DorlaNex.Office
         public List<string> GetSheets()
         {
             List<string> names = new List<string>();
-            // The Cast to Worksheet throws if the workbook holds chart sheets, because Sheets also
-            // contains them.
-            names.AddRange(_workbook.Sheets.Cast<Worksheet>().Select(sheet => sheet.Name));
+            // Sheets also contains chart sheets, so only the worksheets are taken.
+            names.AddRange(_workbook.Sheets.OfType<Worksheet>().Select(sheet => sheet.Name));
             return names;
         }        
         #endregion        
