@@ -1,6 +1,6 @@
 // Microsoft Word の相互運用型 (Microsoft.Office.Interop.Word) のスタンドイン。
 // このファイルはコンテンツコントロール (文書の w:sdt 要素) とその範囲・リスト項目。
-// インターフェースは 002_Microsoft の宣言を実装する。このプロジェクトが呼ぶメンバーだけを持つ。
+// インターフェースは DorlaNex.ExcelAddinLib/Microsoft の宣言を実装する。このプロジェクトが呼ぶメンバーだけを持つ。
 using System;
 using System.Collections;
 using System.Collections.Generic;
