@@ -2,8 +2,6 @@ using DorlaNex.Core;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.OleDb;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -140,7 +138,7 @@ namespace DorlaNex.Office
 
         public Dictionary<int, Pair> GetValues(string sheetName, List<int> targetColumnNumbers, string namae)
         {
-            Dictionary<int, Pair> lstTuple = new Dictionary<int, Pair>();
+            Dictionary<int, Pair> values = new Dictionary<int, Pair>();
              // The "as" cast turns a non-worksheet sheet into null, but an unknown name usually
              // makes the COM indexer throw before the null check is reached.
              Worksheet sheet = _workbook.Sheets[sheetName] as Worksheet;
@@ -159,19 +157,19 @@ namespace DorlaNex.Office
             }
             
             // Duplicate column numbers in the list make Dictionary.Add throw ArgumentException.
-            foreach (var columnId in targetColumnNumbers)
+            foreach (var columnNumber in targetColumnNumbers)
             {
                 // Text is the displayed, formatted string and Value is the raw value, so "1,000"
                 // and 1000.0 can come from the same cell.
-                string key = (sheet.Cells[rowNumber, columnId] as Range).Text ?? string.Empty;
-                object value = (sheet.Cells[rowNumber, columnId] as Range).Value;
-                Pair tuble = new Pair(key, value);
-                lstTuple.Add(columnId, tuble);
+                string text = (sheet.Cells[rowNumber, columnNumber] as Range).Text ?? string.Empty;
+                object value = (sheet.Cells[rowNumber, columnNumber] as Range).Value;
+                Pair pair = new Pair(text, value);
+                values.Add(columnNumber, pair);
             }            
 
 
 
-            return lstTuple;
+            return values;
         }
 
         public string GetText(string sheetName, int targetColumnNumber, string namae)
@@ -189,8 +187,7 @@ namespace DorlaNex.Office
                 throw new Exception(String.Format("シート「{0}」には「{1}」という名前は存在しません。", sheetName, namae));
             }
 
-            string dr = ((Range)sheet.Cells[rowNumber, targetColumnNumber]).Text ?? string.Empty;      
-            return dr;
+            return ((Range)sheet.Cells[rowNumber, targetColumnNumber]).Text ?? string.Empty;
         }
 
         public List<string> GetSheets()

@@ -62,10 +62,10 @@ namespace DorlaNex.Office
         /// <param name="password"></param>
         public void UnprotectDocument(string password)
         {
-            object buff = password;
+            object unprotectPassword = password;
 
             // Throws a COM error if the password is wrong or the document is not protected.
-            this.WordReader.WordDocument.Unprotect(ref buff);
+            this.WordReader.WordDocument.Unprotect(ref unprotectPassword);
         }
         /// <summary>
         /// ドキュメントを保護する
