@@ -3,8 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;  
 using System.Runtime.InteropServices.ComTypes;  
-using y = System.Collections;
-using yc = System.Collections.Generic;
 
 namespace Microsoft.Office.Interop.Word
 {

@@ -4,8 +4,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;  
 using System.Runtime.InteropServices.ComTypes;  
-using y = System.Collections;
-using yc = System.Collections.Generic;
 
 namespace Microsoft.Office.Interop.Word
 {
