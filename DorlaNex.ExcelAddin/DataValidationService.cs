@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Data.OleDb;
 using DorlaNex.Office;
 using DorlaNex.ExcelAddinLib;
 
@@ -41,10 +40,10 @@ namespace DorlaNex.ExcelAddin
             {
                 foreach (var mappingRow in _data.MappingFile)
                 {
-                    // ccs stays null when the template file is missing. The content-control check
+                    // contentControls stays null when the template file is missing. The content-control check
                     // below then skips that row, so a missing template gives only the one file
                     // error.
-                    List<ContentControl> ccs = null;
+                    List<ContentControl> contentControls = null;
 
                     // ワードのContentControlのタイトルを取得
                     if (!File.Exists(mappingRow.WordTemplateFilePath))
@@ -57,7 +56,7 @@ namespace DorlaNex.ExcelAddin
                         using (var wordReader = new WordReader(mappingRow.WordTemplateFilePath))
                         {
                             wordReader.LoadFile();
-                            ccs = wordReader.GetContentControlTitles();
+                            contentControls = wordReader.GetContentControlTitles();
                         }
                     }
 
@@ -74,8 +73,7 @@ namespace DorlaNex.ExcelAddin
                         else
                         {
                             // カラム名取得
-                            Dictionary<string, int> columnIdNames;
-                            columnIdNames = this._excelReader.GetColumnIdList(sheetRow.ColumnIdRow, sheetRow.RefSheetName);
+                            Dictionary<string, int> columnIdNames = this._excelReader.GetColumnIdList(sheetRow.ColumnIdRow, sheetRow.RefSheetName);
 
                             foreach (var itemNameRow in sheetRow.GetMappingRows())
                             {
@@ -88,12 +86,12 @@ namespace DorlaNex.ExcelAddin
 
                                 // コンテンツコントロールの存在確認
                                 bool contains = false;
-                                if (ccs != null)
+                                if (contentControls != null)
                                 {
-                                    foreach (var cc in ccs)
+                                    foreach (var contentControl in contentControls)
                                     {
                                         // Titles are compared as exact, case-sensitive strings.
-                                        if (itemNameRow.WordContentControlTitle == cc.Title)
+                                        if (itemNameRow.WordContentControlTitle == contentControl.Title)
                                         {
                                             contains = true;
                                             break;
@@ -101,7 +99,7 @@ namespace DorlaNex.ExcelAddin
                                     }
                                 }
 
-                                if (ccs == null || contains)
+                                if (contentControls == null || contains)
                                     continue;
 
                                 errors.Add(string.Format("雛形のワードファイル「{0}」にはコンテンツコントロール「{1}」が存在しません。", mappingRow.WordTemplateFilePath, itemNameRow.WordContentControlTitle));

@@ -175,10 +175,10 @@ namespace DorlaNex.ExcelAddin.Forms
 				
 				// Listeners are notified only when the setter's direct caller is a type named
 				// frmScriptEditor, so clearing the script from this class raises nothing here.
-				var st = new System.Diagnostics.StackTrace();
-				var t = st.GetFrame(1).GetMethod().DeclaringType;
+				var stackTrace = new System.Diagnostics.StackTrace();
+				var callerType = stackTrace.GetFrame(1).GetMethod().DeclaringType;
 
-				if (t != null && t.Name == "frmScriptEditor" && MappingChanged != null)
+				if (callerType != null && callerType.Name == "frmScriptEditor" && MappingChanged != null)
 				{
 					MappingChanged(this, null);
 				}
@@ -187,9 +187,9 @@ namespace DorlaNex.ExcelAddin.Forms
 				// creates through Mapped = false.
 				if (!string.IsNullOrEmpty(_script))
 				{
-					var img = Graphics.FromImage(Image);
-					img.DrawImage(Resources.script, Image.Width - Resources.script.Width - 2, 2);
-					img.Dispose();
+					var graphics = Graphics.FromImage(Image);
+					graphics.DrawImage(Resources.script, Image.Width - Resources.script.Width - 2, 2);
+					graphics.Dispose();
 				}
 				else
 				{
@@ -346,30 +346,30 @@ namespace DorlaNex.ExcelAddin.Forms
 			// A new bitmap replaces the script icon overlay, so the icon is redrawn below.
 			var bitmap = new Bitmap(Width, Height);
 			var graphics = Graphics.FromImage(bitmap);
-			var c1 = Color.White;
-			var c2 = Color.White;
+			var topColor = Color.White;
+			var bottomColor = Color.White;
 
 			switch (status)
 			{
 				case ContentControlDataStatus.Default:
-					c1 = Settings.Default.DefaultButtonColor;
-					c2 = Color.White;
+					topColor = Settings.Default.DefaultButtonColor;
+					bottomColor = Color.White;
 					break;
 				case ContentControlDataStatus.Literal:
-					c1 = Settings.Default.LiteralButtonColor;
-					c2 = Color.White;
+					topColor = Settings.Default.LiteralButtonColor;
+					bottomColor = Color.White;
 					break;
 				case ContentControlDataStatus.Mapped:
-					c1 = Settings.Default.MappedButtonColor;
-					c2 = Color.White;
+					topColor = Settings.Default.MappedButtonColor;
+					bottomColor = Color.White;
 					break;
 				case ContentControlDataStatus.DoNotExist:
-					c1 = Settings.Default.DoNotExistButtonColor;
-					c2 = Color.White;
+					topColor = Settings.Default.DoNotExistButtonColor;
+					bottomColor = Color.White;
 					break;
 			}
 
-			var brush = new LinearGradientBrush(graphics.VisibleClipBounds, c1, c2, LinearGradientMode.Vertical);
+			var brush = new LinearGradientBrush(graphics.VisibleClipBounds, topColor, bottomColor, LinearGradientMode.Vertical);
 			graphics.FillRectangle(brush, graphics.VisibleClipBounds);
 			brush.Dispose();
 

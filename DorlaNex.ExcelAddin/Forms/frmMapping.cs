@@ -80,76 +80,76 @@ namespace DorlaNex.ExcelAddin.Forms
                                              List<ContentControl> actualContentControlList, ToolTip toolTip)
         {
             // Wordにあるコンテンツコントロールのリスト
-            foreach (var cc in actualContentControlList)
+            foreach (var contentControl in actualContentControlList)
             {
-                var button = new MappingButton(cc.Title, cc.Title, cc.Title, true, cc);
+                var button = new MappingButton(contentControl.Title, contentControl.Title, contentControl.Title, true, contentControl);
                 button.DragEnter += button_DragEnter;
                 button.DragDrop += button_DragDrop;
                 button.Click += button_Click;
                 button.MappingChanged += OnMappingChanged;
-                toolTip.SetToolTip(button, cc.Title);
+                toolTip.SetToolTip(button, contentControl.Title);
                 // Single quotes in the title are doubled for the filter: O'Brien becomes
                 // 'O''Brien'. If several rows match, only the first is used.
-                var row = (ExcelToWordMapping.MappingRow[])
-                          importedMappingData.Mapping.Select(string.Format("WordContentControlTitle='{0}'", EscapeFilterValue(cc.Title)));
-                if (row.Length <= 0)
+                var rows = (ExcelToWordMapping.MappingRow[])
+                          importedMappingData.Mapping.Select(string.Format("WordContentControlTitle='{0}'", EscapeFilterValue(contentControl.Title)));
+                if (rows.Length <= 0)
                 {
                     flpContentControlList.Controls.Add(button);
                     continue;
                 }
 
                 // The mapping row may have no parent sheet row, for example a literal mapping.
-                if (row[0].RefSheetRow != null && !row[0].RefSheetRow.IsRefSheetNameNull())
+                if (rows[0].RefSheetRow != null && !rows[0].RefSheetRow.IsRefSheetNameNull())
                 {
-                    button.RefSheetName = row[0].RefSheetRow.RefSheetName;
+                    button.RefSheetName = rows[0].RefSheetRow.RefSheetName;
                 }
 
-                if (!row[0].IsExcelColumnIdNameNull())
+                if (!rows[0].IsExcelColumnIdNameNull())
                 {
-                    button.ExcelColumnIdName = row[0].ExcelColumnIdName;
+                    button.ExcelColumnIdName = rows[0].ExcelColumnIdName;
                 }
 
-                if (!row[0].IsLiteralValueNull())
+                if (!rows[0].IsLiteralValueNull())
                 {
-                    button.LiteralValue = row[0].LiteralValue;
+                    button.LiteralValue = rows[0].LiteralValue;
                 }
 
-                if (!row[0].IsScriptNull())
+                if (!rows[0].IsScriptNull())
                 {
-                    button.Script = row[0].Script;
+                    button.Script = rows[0].Script;
                 }
 
                 flpContentControlList.Controls.Add(button);
             }
 
             // Wordから削除されているが、マッピングデータに登録されているコンテンツコントロールのリスト
-            foreach (var m in importedMappingData.Mapping)
+            foreach (var mappingRow in importedMappingData.Mapping)
             {
                 // Adds one button per mapping row whose title is no longer in the template. These
                 // buttons get no drag handlers, so they cannot take a drop; clicking them only
                 // offers removal. Their saved sheet, column, literal and script are copied to the
                 // button, so saving keeps the row unless the button was removed.
-                if (m.IsWordContentControlTitleNull() || ContentControlExists(actualContentControlList, m.WordContentControlTitle))
+                if (mappingRow.IsWordContentControlTitleNull() || ContentControlExists(actualContentControlList, mappingRow.WordContentControlTitle))
                 {
                     continue;
                 }
 
-                var button = new MappingButton(m.WordContentControlTitle, m.WordContentControlTitle, m.WordContentControlTitle, false, null);
-                if (m.RefSheetRow != null && !m.RefSheetRow.IsRefSheetNameNull())
+                var button = new MappingButton(mappingRow.WordContentControlTitle, mappingRow.WordContentControlTitle, mappingRow.WordContentControlTitle, false, null);
+                if (mappingRow.RefSheetRow != null && !mappingRow.RefSheetRow.IsRefSheetNameNull())
                 {
-                    button.RefSheetName = m.RefSheetRow.RefSheetName;
+                    button.RefSheetName = mappingRow.RefSheetRow.RefSheetName;
                 }
-                if (!m.IsExcelColumnIdNameNull())
+                if (!mappingRow.IsExcelColumnIdNameNull())
                 {
-                    button.ExcelColumnIdName = m.ExcelColumnIdName;
+                    button.ExcelColumnIdName = mappingRow.ExcelColumnIdName;
                 }
-                if (!m.IsLiteralValueNull())
+                if (!mappingRow.IsLiteralValueNull())
                 {
-                    button.LiteralValue = m.LiteralValue;
+                    button.LiteralValue = mappingRow.LiteralValue;
                 }
-                if (!m.IsScriptNull())
+                if (!mappingRow.IsScriptNull())
                 {
-                    button.Script = m.Script;
+                    button.Script = mappingRow.Script;
                 }
                 // 割り当てで変わった色を「存在しない」に戻す
                 button.ContentControlExists = false;
