@@ -17,13 +17,13 @@ namespace DorlaNex.Tests
     /// リボンの各ボタンの仕事を、ホストプログラムと同じくアドインを Excel のスタンドインに接続して行う。
     /// 画面の操作は TestUser が行う（X ディスプレイが必要）。
     /// </summary>
-    public class JobTests : IDisposable
+    public class RibbonTests : IDisposable
     {
         private readonly TestData _data = new TestData();
         private readonly TestUser _user = new TestUser();
         private readonly AddinModule _module;
 
-        public JobTests()
+        public RibbonTests()
         {
             // 初めて使う利用者と同じく、保存された設定のない状態から始める
             // (Mono はユーザー設定を LocalApplicationData/<会社名>/<アセンブリ名>_…/user.config に置く)
