@@ -144,8 +144,7 @@ namespace DorlaNex.Office
             {
                 throw new Exception("Word文書はロードされていません。");
             }
-            // Casting through object first lets LINQ enumerate the non-generic COM collection.
-            return WordDocument.Shapes.Cast<object>().Cast<Shape>().ToList();
+            return WordDocument.Shapes.Cast<Shape>().ToList();
         }
         #endregion
         #region コンテンツコントロール
@@ -161,7 +160,7 @@ namespace DorlaNex.Office
                 throw new Exception("Word文書はロードされていません。");
 
             }
-            return WordDocument.ContentControls.Cast<object>().Cast<WordContentControl>().ToList();
+            return WordDocument.ContentControls.Cast<WordContentControl>().ToList();
         }
 
         /// <summary>
