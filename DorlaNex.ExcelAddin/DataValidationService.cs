@@ -40,9 +40,9 @@ namespace DorlaNex.ExcelAddin
             {
                 foreach (var mappingRow in _data.MappingFile)
                 {
-                    // contentControls stays null when the template file is missing. The content-control check
-                    // below then skips that row, so a missing template gives only the one file
-                    // error.
+                    // contentControls stays null when the template file is missing. The
+                    // content-control check below then skips that row, so a missing template gives
+                    // only the one file error.
                     List<ContentControl> contentControls = null;
 
                     // ワードのContentControlのタイトルを取得
